@@ -52,11 +52,12 @@ public class PlayerManager : Photon.MonoBehaviour
     }
 
     /// <summary>
-    /// Local game: the players at the start inn, a random traveller for each AI, and two travellers
-    /// for each human to choose from in the choice scene.
+    /// Local game, seen by player 1: the players at the start inn, a random traveller for each AI, and
+    /// two travellers for each human to choose from in the choice scene.
     /// </summary>
     public void GeneratePlayers(int humans, int ai)
     {
+        GameManager.gm.SendMessage("SetPlayerIdOnNetWork", 1);
         GameManager.gm.SendMessage("StartGameOffline");
 
         for (int i = 0; i < howManyPlayers; i++)

@@ -1,0 +1,28 @@
+using SmartLocalization;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class LangueTests
+{
+    [Fact]
+    public void LaLangueChoisieEstChargeeEtUnCodeInconnuLaGarde()
+    {
+        Partie.Nouvelle(1, 0);
+        GameManager.gm.ChangeLanguageGame("xx");
+        GameManager.gm.ChangeLanguageGame("");
+        Assert.Equal("en", PlayerPrefs.GetString("Language"));
+        Assert.Equal("The room is full.", LanguageManager.Instance.GetTextValue("SmartLocalization.Z.RoomFull"));
+
+        Partie.Nouvelle(2, 0, enLigne: true, langue: "fr");
+        Assert.Equal("fr", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+        Assert.Equal("fr", PlayerPrefs.GetString("Language"));
+        Partie.Cliquer("GameManager CreateNewGameTest");
+        Assert.Equal("En attente des joueurs... 1 / 2", UIManager.uim.startgame_Panel.transform.Find("WaitingRoom_Panel/Panel/Text").GetComponent<Text>().text);
+
+        Dropdown liste = new GameObject("Langues").AddComponent<Dropdown>();
+        liste.value = 2;
+        GameManager.gm.ChangeLanguageGame(liste);
+        Assert.Equal("de", GameManager.gm.currentLanguage);
+    }
+}
