@@ -459,10 +459,7 @@ public class PlayerManager : Photon.MonoBehaviour
         {
             player.GetComponent<PlayerClass>().isFirst = player == first;
         }
-        if (UIManager.uim.currentPlayer != first || !pc.isMoving)
-        {
-            tourJoue = false;
-        }
+        tourJoue = UIManager.uim.currentPlayer == first && pc.isMoving;
         UIManager.uim.currentPlayer = first;
         GameManager.gm.isMyTurn = !pc.isIA && (!GameManager.gm.onlineGame || pc.id == GameManager.gm.yourPlayerIdOnNetwork || pc.online_id == GameManager.gm.yourPlayerIdOnNetwork);
         UIManager.uim.RefreshPlayersInfos();

@@ -7,16 +7,22 @@ public class JoueursTests
     [Fact]
     public void DeuxHumainsEtUneIAPartentDuRelaisAvecLeursPieces()
     {
-        Partie.Demarrer(2, 1);
+        Partie.Nouvelle(2, 1);
+        Partie.Cliquer("GameManager StartGame");
         var joueurs = PlayerManager.pmscript.players.Select(p => p.GetComponent<PlayerClass>()).ToList();
 
         Assert.Equal(new[] { 1, 2, 3 }, joueurs.Select(p => p.id));
         Assert.Equal(new[] { 1, 2, 3 }, joueurs.Select(p => p.ordre).OrderBy(o => o));
         Assert.Equal(3, joueurs.Select(p => p.couleur).Distinct().Count());
         Assert.Equal(new[] { false, false, true }, joueurs.Select(p => p.isIA));
+        Assert.Equal(joueurs[2].personnage.pieces, joueurs[2].piece);
+        Assert.All(joueurs, p => Assert.Contains(p.gameObject, Partie.Station("Relais0").occupants));
+        Assert.DoesNotContain(joueurs, p => p.isNeutre);
+
+        Partie.Cliquer("UIManager ChoisirVoyageur " + Partie.Propose());
+        Partie.Cliquer("UIManager ChoisirVoyageur " + Partie.Propose());
         Assert.All(joueurs.Take(2), p => Assert.Equal(p.personnage.pieces, p.piece));
         Assert.Equal(3, joueurs.Select(p => p.personnage).Distinct().Count());
-        Assert.DoesNotContain(joueurs, p => p.isNeutre);
     }
 
     [Fact]
