@@ -85,7 +85,7 @@ public class UIManager : MonoBehaviour
         sceneChoixPersonnage.transform.FindChild("ChoixDroite/Name").GetComponent<Text>().text = voyageur2;
     }
 
-    /// <summary>The meals on offer at the inn, and the inn powers of the traveller who arrives.</summary>
+    /// <summary>The meals on offer at the inn, shown on its panel.</summary>
     public void SetRelaisMenu(List<CardClass> cards)
     {
         string menu = "";
@@ -224,8 +224,9 @@ public class UIManager : MonoBehaviour
     #region Validations
 
     /// <summary>
-    /// The traveller chosen in the choice scene. Locally each human chooses in turn, then the game
-    /// view opens; online the choice goes to every client.
+    /// The traveller chosen in the choice scene. Locally each human chooses in turn (with no name, the
+    /// choice of the next human only opens), then the game view opens; online the choice goes to every
+    /// client.
     /// </summary>
     public void ChoisirVoyageur(string nom)
     {
