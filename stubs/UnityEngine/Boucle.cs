@@ -59,7 +59,6 @@ namespace UnityEngine
         {
             Time.deltaTime = Time.timeScale / Math.Max(1, Application.targetFrameRate);
             Time.time += Time.deltaTime;
-            Time.frameCount++;
             List<Behaviour> actifs = objets.Where(g => g && g.activeInHierarchy)
                 .SelectMany(g => g.composants.OfType<Behaviour>()).ToList();
             foreach (MonoBehaviour mb in actifs.OfType<MonoBehaviour>())

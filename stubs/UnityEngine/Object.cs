@@ -67,8 +67,6 @@ namespace UnityEngine
         bool actif = true;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string nom)
         {
             name = nom;
@@ -288,7 +286,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentInterne; } set { SetParent(value); } }
         public int childCount { get { return enfants.Count; } }
-        public Transform GetChild(int i) { return enfants[i]; }
         public IEnumerator GetEnumerator() { return enfants.ToList().GetEnumerator(); }
 
         public Vector3 position

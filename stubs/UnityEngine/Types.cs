@@ -115,7 +115,6 @@ namespace UnityEngine
         public static float deltaTime;
         public static float timeScale = 1f;
         public static float time;
-        public static int frameCount;
     }
 
     public static class Application
@@ -130,7 +129,7 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
     }
 
-    public enum KeyCode { None, Escape, Return, Space }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
