@@ -65,7 +65,7 @@ public class IAScript : MonoBehaviour
 
     /// <summary>
     /// The station's effect with the AI's choices: the souvenirs it can pay, the first meal it can
-    /// pay and has not eaten, an offering of a third of its purse (1 to 3).
+    /// pay and has not eaten, the first choice of its power, an offering of a third of its purse (1 to 3).
     /// </summary>
     public void LancerEffetStationUneFoisArriver()
     {
@@ -99,8 +99,10 @@ public class IAScript : MonoBehaviour
                 UIManager.uim.ValiderEchoppe();
                 break;
             case StationClass.Stations.Relais:
+                // Satsuki prend le repas offert; Hiroshige avance le premier panorama qu'il n'a pas fini.
                 s.ExecuterActionStation(gameObject);
-                UIManager.uim.ValiderRepas(GameManager.gm.savedRepas.FindIndex(c => c.cout <= p.piece && !p.collection.Exists(x => x.nom == c.nom)));
+                UIManager.uim.ValiderRepas(p.personnage.nom == CharacterClass.CharacterName.Satsuki ? -1 : GameManager.gm.savedRepas.FindIndex(c => UIManager.uim.PrixDuRepas(p, c) <= p.piece && !p.collection.Exists(x => x.nom == c.nom)));
+                UIManager.uim.ValiderPouvoir(0);
                 break;
             case StationClass.Stations.Rencontre:
                 s.ExecuterActionStation(gameObject);

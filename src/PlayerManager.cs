@@ -495,12 +495,16 @@ public class PlayerManager : Photon.MonoBehaviour
     }
 
     /// <summary>
-    /// The player to move goes to that station: only ahead, not past the next inn, with a free seat,
-    /// and not to a panorama it has finished.
+    /// The player to move goes to that station, once the game view is open: only ahead, not past the
+    /// next inn, with a free seat, and not to a panorama it has finished; a human moves only on its turn.
     /// </summary>
     public bool ChoisirStation(GameObject station)
     {
         GameObject joueur = UIManager.uim.currentPlayer;
+        if (!joueur || UIManager.uim.sceneChoixPersonnage.activeSelf)
+        {
+            return false;
+        }
         PlayerClass pc = joueur.GetComponent<PlayerClass>();
         StationClass s = station.GetComponent<StationClass>();
 
@@ -517,7 +521,7 @@ public class PlayerManager : Photon.MonoBehaviour
         bool panoramaTermine = s.type == StationClass.Stations.Panorama && !pc.isNeutre
             && ((s.nom == "Panorama Mer" && pc.niveauPanoramaMer >= 5) || (s.nom == "Panorama Montagne" && pc.niveauPanoramaMontagne >= 4) || (s.nom == "Panorama Riziere" && pc.niveauPanoramaRiziere >= 3));
 
-        if (tourJoue || GameManager.gm.isGameOver || s.id <= pc.idStationOccupied || s.id > prochainRelais || s.occupants.Count >= s.emplacements || panoramaTermine)
+        if (tourJoue || GameManager.gm.isGameOver || (!pc.isIA && !GameManager.gm.isMyTurn) || s.id <= pc.idStationOccupied || s.id > prochainRelais || s.occupants.Count >= s.emplacements || panoramaTermine)
         {
             if (!pc.isIA)
             {

@@ -30,6 +30,8 @@ public class UIManager : MonoBehaviour
 
     // Les deux voyageurs proposés dans la scène de choix.
     private string[] voyageursProposes = new string[0];
+    // Le choix du panneau de pouvoir: les panoramas de Hiroshige ou le repas offert à Satsuki.
+    private List<CardClass> choixPouvoir = new List<CardClass>();
     private Dictionary<GameObject, Image> medaillons = new Dictionary<GameObject, Image>();
 
     private static readonly string[] panneauxAction = { "Relais_Panel", "Echoppe_Panel", "Temple_Panel", "Rencontre_Panel", "Panorama_Panel" };
@@ -54,6 +56,7 @@ public class UIManager : MonoBehaviour
         MaskActionPanel();
         characterPouvoir_Panel.SetActive(false);
         saveEchoppeToggle.Clear();
+        choixPouvoir.Clear();
     }
 
     public void CloseClassementPanel()
@@ -195,6 +198,10 @@ public class UIManager : MonoBehaviour
 
     private void AfficherPouvoir(CharacterClass.CharacterName nom, string complement)
     {
+        for (int i = 0; i < choixPouvoir.Count; i++)
+        {
+            complement += " " + i + ") " + choixPouvoir[i].nom;
+        }
         characterPouvoir_Panel.SetActive(true);
         characterPouvoir_Panel.transform.FindChild("Text").GetComponent<Text>().text = nom + ": " + FindVoyageurWithName(nom.ToString()).pouvoirDescription + complement;
     }
@@ -265,10 +272,16 @@ public class UIManager : MonoBehaviour
         }
     }
 
+    /// <summary>A validation acts while its panel is open, as its button would; an AI validates without panels.</summary>
+    private bool PanneauOuvert(string panneau, PlayerClass p)
+    {
+        return p.isIA || canvas_UI.transform.FindChild(panneau).gameObject.activeSelf;
+    }
+
     /// <summary>Ticks or unticks the shop's card i.</summary>
     public void SelectionnerSouvenir(int i)
     {
-        if (i < 0 || i >= GameManager.gm.selectedCards.Count || !GameManager.gm.selectedCards[i])
+        if (!PanneauOuvert("Echoppe_Panel", currentPlayer.GetComponent<PlayerClass>()) || i < 0 || i >= GameManager.gm.selectedCards.Count || !GameManager.gm.selectedCards[i])
         {
             return;
         }
@@ -280,23 +293,45 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Sasayakko keeps the cheapest ticked souvenir for free; each other ticked souvenir the player
-    /// can pay is bought; the others go back under the pile.
+    /// Each ticked souvenir the purse still pays is bought, in the order ticked: ZenEmon pays 1 coin for
+    /// the dearest; Sasayakko gets the cheapest free when she gets two or more. The others go back under
+    /// the pile.
     /// </summary>
     public void ValiderEchoppe()
     {
         PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
-
-        if (p.personnage.nom == CharacterClass.CharacterName.Sasayakko)
+        if (!PanneauOuvert("Echoppe_Panel", p))
         {
-            p.personnage.Pouvoir_Sasayakko(p, saveEchoppeToggle);
+            return;
         }
 
-        foreach (CardClass c in saveEchoppeToggle)
+        List<CardClass> cochees = saveEchoppeToggle.FindAll(c => c);
+        CardClass offerte = null;
+        CardClass remise = null;
+        foreach (CardClass c in cochees)
         {
-            if (c && c.cout <= p.piece)
+            if (!offerte || c.cout < offerte.cout) offerte = c;
+            if (!remise || c.cout > remise.cout) remise = c;
+        }
+        if (p.personnage.nom != CharacterClass.CharacterName.Sasayakko) offerte = null;
+        if (p.personnage.nom != CharacterClass.CharacterName.ZenEmon) remise = null;
+
+        List<CardClass> achats = Achats(p, cochees, offerte, remise);
+        if (offerte && achats.Count < 2)
+        {
+            offerte = null;
+            achats = Achats(p, cochees, null, remise);
+        }
+        if (offerte)
+        {
+            p.personnage.Pouvoir_Sasayakko(p, achats);
+        }
+
+        foreach (CardClass c in achats)
+        {
+            if (c != offerte)
             {
-                PlayerManager.pmscript.AddCoins(p, -c.cout);
+                PlayerManager.pmscript.AddCoins(p, c == remise ? -1 : -c.cout);
                 PlayerManager.pmscript.AddCardToCollection(p, c);
             }
         }
@@ -313,13 +348,41 @@ public class UIManager : MonoBehaviour
         canvas_UI.transform.FindChild("Echoppe_Panel").gameObject.SetActive(false);
     }
 
+    /// <summary>The ticked souvenirs that the purse pays in turn: the one offered is free, the one discounted costs 1.</summary>
+    private List<CardClass> Achats(PlayerClass p, List<CardClass> cochees, CardClass offerte, CardClass remise)
+    {
+        List<CardClass> achats = new List<CardClass>();
+        int bourse = p.piece;
+        foreach (CardClass c in cochees)
+        {
+            int prix = c == offerte ? 0 : c == remise ? 1 : c.cout;
+            if (prix <= bourse)
+            {
+                achats.Add(c);
+                bourse -= prix;
+            }
+        }
+        return achats;
+    }
+
+    /// <summary>What a meal costs the player: Kinko pays one coin less.</summary>
+    public int PrixDuRepas(PlayerClass p, CardClass repas)
+    {
+        return p.personnage.nom == CharacterClass.CharacterName.Kinko ? repas.cout - 1 : repas.cout;
+    }
+
     /// <summary>
     /// Buys meal i of the inn's menu if the player can pay it and has not eaten it yet; -1 buys none.
-    /// Then the traveller's inn power.
+    /// Then the traveller's inn power: Hiroshige chooses a panorama, Satsuki is offered the top meal of
+    /// the deck when she bought none.
     /// </summary>
     public void ValiderRepas(int i)
     {
         PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
+        if (!PanneauOuvert("Relais_Panel", p))
+        {
+            return;
+        }
 
         if (i >= 0)
         {
@@ -328,12 +391,12 @@ public class UIManager : MonoBehaviour
                 return;
             }
             CardClass repas = GameManager.gm.savedRepas[i];
-            if (repas.cout > p.piece || p.collection.Exists(c => c.nom == repas.nom))
+            if (PrixDuRepas(p, repas) > p.piece || p.collection.Exists(c => c.nom == repas.nom))
             {
                 Debug.Log(p.name + " ne peut pas prendre ce repas.");
                 return;
             }
-            PlayerManager.pmscript.AddCoins(p, -repas.cout);
+            PlayerManager.pmscript.AddCoins(p, -PrixDuRepas(p, repas));
             PlayerManager.pmscript.AddCardToCollection(p, repas);
             GameManager.gm.savedRepas.Remove(repas);
         }
@@ -341,6 +404,16 @@ public class UIManager : MonoBehaviour
         canvas_UI.transform.FindChild("Relais_Panel").gameObject.SetActive(false);
 
         CharacterClass.CharacterName nom = p.personnage.nom;
+        choixPouvoir.Clear();
+        if (nom == CharacterClass.CharacterName.Hiroshige)
+        {
+            choixPouvoir = GameManager.gm.panorama.FindAll(c => c.nom == "Panorama Mer" ? p.niveauPanoramaMer < 5 : c.nom == "Panorama Montagne" ? p.niveauPanoramaMontagne < 4 : p.niveauPanoramaRiziere < 3);
+        }
+        CardClass offert = GameManager.gm.repas.Count > 0 ? GameManager.gm.repas[0] : null;
+        if (nom == CharacterClass.CharacterName.Satsuki && i < 0 && offert && !p.collection.Exists(c => c.nom == offert.nom))
+        {
+            choixPouvoir.Add(offert);
+        }
         if (nom == CharacterClass.CharacterName.Hiroshige || nom == CharacterClass.CharacterName.Chuubei || nom == CharacterClass.CharacterName.Kinko || nom == CharacterClass.CharacterName.Satsuki)
         {
             p.personnage.PouvoirCallMethod(p);
@@ -351,6 +424,10 @@ public class UIManager : MonoBehaviour
     public void ValiderTemple(int coins)
     {
         PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
+        if (!PanneauOuvert("Temple_Panel", p))
+        {
+            return;
+        }
         if (coins < 1 || coins > 3 || coins > p.piece)
         {
             Debug.Log(p.name + " ne peut pas offrir " + coins + " pièces.");
@@ -371,7 +448,7 @@ public class UIManager : MonoBehaviour
     {
         PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
         List<CardClass> cartes = GameManager.gm.selectedCards;
-        if (i < 0 || i >= cartes.Count || !cartes[i])
+        if (!PanneauOuvert("Rencontre_Panel", p) || i < 0 || i >= cartes.Count || !cartes[i])
         {
             return;
         }
@@ -399,9 +476,52 @@ public class UIManager : MonoBehaviour
         canvas_UI.transform.FindChild("Rencontre_Panel").gameObject.SetActive(false);
     }
 
-    /// <summary>Ends a human's turn: the master client hands the turn on.</summary>
+    /// <summary>
+    /// Takes option i of the power panel: Hiroshige the next part of that panorama, Satsuki the meal
+    /// offered, free.
+    /// </summary>
+    public void ValiderPouvoir(int i)
+    {
+        PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
+        if (!p.isIA && !characterPouvoir_Panel.activeSelf || i < 0 || i >= choixPouvoir.Count)
+        {
+            return;
+        }
+
+        CardClass c = choixPouvoir[i];
+        if (c.categorie == CardClass.Categories.Panorama)
+        {
+            GameManager.gm.photonView.RPC("AddPanorama", PhotonTargets.All, p.id, c.nom.Substring("Panorama ".Length));
+            GameManager.gm.PiocherUnPanorama(p, c.nom);
+        }
+        else
+        {
+            GameManager.gm.repas.Remove(c);
+            PlayerManager.pmscript.AddCardToCollection(p, c);
+        }
+        choixPouvoir.Clear();
+        characterPouvoir_Panel.SetActive(false);
+    }
+
+    /// <summary>
+    /// Ends a human's turn once the game view is open: the cards shown and not taken go back under
+    /// their pile, and the master client hands the turn on.
+    /// </summary>
     public void FinDuTour()
     {
+        if (!currentPlayer || sceneChoixPersonnage.activeSelf || !GameManager.gm.isMyTurn)
+        {
+            return;
+        }
+        bool echoppe = canvas_UI.transform.FindChild("Echoppe_Panel").gameObject.activeSelf;
+        if (echoppe || canvas_UI.transform.FindChild("Rencontre_Panel").gameObject.activeSelf)
+        {
+            foreach (CardClass c in GameManager.gm.selectedCards)
+            {
+                GameManager.gm.RemettreCarteEnDessousDeLaPioche(c, echoppe ? GameManager.gm.souvenirs : GameManager.gm.rencontres);
+            }
+            GameManager.gm.ResetSelectedCards();
+        }
         TimerScript.tm.startTurnTimer = false;
         CloseActionPanel();
         GameManager.gm.MuteAudioStationAmbiance();

@@ -31,7 +31,7 @@ public class IATests
         IAScript cerveau = ia.GetComponent<IAScript>();
         ia.isIA = true;
         Partie.Voyageur(humain, "Kinko");
-        Partie.Voyageur(ia, "Kinko");
+        Partie.Voyageur(ia, "Mitsukuni");
 
         Partie.Placer(humain, "J1_Echoppe");
         Partie.Placer(ia, "Relais0");

@@ -108,4 +108,47 @@ public class InterfaceTests
         Assert.NotSame(second, Partie.Courant());
         Assert.False(TimerScript.tm.startTurnTimer);
     }
+
+    [Fact]
+    public void UneValidationNAgitQuePanneauOuvertEtLeTourQuApresLeChoix()
+    {
+        Partie.Nouvelle(2, 0);
+        Partie.Cliquer("GameManager StartGame");
+        Partie.Cliquer("PlayerManager ChoisirStation J1_Temple");
+        Partie.Cliquer("UIManager FinDuTour");
+        Assert.Null(UIManager.uim.currentPlayer);
+        Assert.Empty(Boucle.erreurs);
+
+        Partie.Demarrer(1, 0);
+        PlayerClass p = Partie.Joueur(1);
+        Partie.Voyageur(p, "Kinko");
+        p.piece = 0;
+        Partie.Cliquer("PlayerManager ChoisirStation J1_Ferme");
+        Partie.Cliquer("UIManager ValiderTemple 1");
+        Assert.Equal(3, p.piece);
+        Partie.Cliquer("UIManager FinDuTour");
+
+        Partie.Placer(p, "J1_Ferme");
+        Partie.Cliquer("PlayerManager ChoisirStation Relais1");
+        Partie.Cliquer("UIManager ValiderRepas 0");
+        Partie.Cliquer("UIManager ValiderRepas 0");
+        Assert.Single(p.collection, c => c.categorie == CardClass.Categories.Relais);
+    }
+
+    [Fact]
+    public void LesCartesMontreesEtNonPrisesRetournentSousLaPioche()
+    {
+        Partie.Demarrer(1, 0);
+        int souvenirs = GameManager.gm.souvenirs.Count;
+        Partie.Cliquer("PlayerManager ChoisirStation J1_Echoppe");
+        Partie.Cliquer("UIManager FinDuTour");
+        Assert.Equal(souvenirs, GameManager.gm.souvenirs.Count);
+
+        int rencontres = GameManager.gm.rencontres.Count;
+        Partie.Cliquer("PlayerManager ChoisirStation J1_Rencontre");
+        Assert.True(Partie.Panneau("Rencontre_Panel").activeSelf);
+        Partie.Cliquer("UIManager FinDuTour");
+        Assert.Equal(rencontres, GameManager.gm.rencontres.Count);
+        Assert.Empty(GameManager.gm.selectedCards);
+    }
 }
