@@ -318,7 +318,8 @@ public static class Demarrage
 
     /// <summary>
     /// One line of input: "&lt;GameObject&gt; &lt;method&gt; [argument]" sent with SendMessage (an argument that
-    /// names a GameObject passes it), "key Escape", or the room server's "join", "leave N", "lost".
+    /// names a GameObject passes it), "key Escape", or the room server's "join", "leave N", "lost" and
+    /// "rpc &lt;GameObject&gt; &lt;method&gt; [arguments]" (a remote client's RPC).
     /// </summary>
     public static void Executer(string ligne)
     {
@@ -342,6 +343,11 @@ public static class Demarrage
                     break;
                 case "lost":
                     PhotonServeur.PerdreConnexion();
+                    break;
+                case "rpc":
+                    object[] arguments = ligne.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(3)
+                        .Select(a => int.TryParse(a, out int n) ? n : bool.TryParse(a, out bool b) ? b : (object)a).ToArray();
+                    PhotonServeur.RecevoirRPC(mots[1], mots[2].Split(' ')[0], arguments);
                     break;
                 default:
                     GameObject cible = GameObject.Find(mots[0]);
@@ -384,12 +390,12 @@ public static class Demarrage
         GameObject courant = UIManager.uim.currentPlayer;
         if (courant && !courant.GetComponent<PlayerClass>().isIA && !GameManager.gm.isGameOver)
         {
-            etat += "  stations (places libres):";
+            etat += GameManager.gm.isMyTurn ? "  stations (places libres):" : "  stations (places libres, joueur distant):";
             List<GameObject> route = PlateauManager.pm.stations.OrderBy(st => st.GetComponent<StationClass>().id).ToList();
             foreach (GameObject st in route.Where(st => st.GetComponent<StationClass>().id > courant.GetComponent<PlayerClass>().idStationOccupied))
             {
                 StationClass s = st.GetComponent<StationClass>();
-                etat += " " + st.name + "(" + (s.emplacements - s.occupants.Count) + ")";
+                etat += " " + s.id + ":" + st.name + "(" + (s.emplacements - s.occupants.Count) + ")";
                 if (s.type == StationClass.Stations.Relais)
                 {
                     break;

@@ -1809,7 +1809,7 @@ public class GameManager : Photon.PunBehaviour
     [PunRPC]
     void PlacerPlayersOnline()
     {
-        foreach (GameObject p in PlayerManager.pmscript.players)
+        foreach (GameObject p in System.Linq.Enumerable.OrderByDescending(PlayerManager.pmscript.players, j => j.GetComponent<PlayerClass>().ordre))
         {
             PlayerClass pc = p.GetComponent<PlayerClass>();
 

@@ -481,6 +481,10 @@ public class PlayerManager : Photon.MonoBehaviour
 
         if (GameManager.gm.onlineGame)
         {
+            if (PhotonNetwork.isMasterClient)
+            {
+                GameManager.gm.photonView.RPC("RefreshFirstPlayerForAll", PhotonTargets.Others);
+            }
             GameManager.gm.photonView.RPC("SendSetTimer", PhotonTargets.All);
         }
 
@@ -530,15 +534,7 @@ public class PlayerManager : Photon.MonoBehaviour
             return false;
         }
 
-        tourJoue = true;
-        StationClass ancienne = pc.stationActuelle.GetComponent<StationClass>();
-        ancienne.RetirerUnOccupant(joueur);
-        ancienne.StopAudioStation();
-        if (!pc.isIA)
-        {
-            s.LaunchStartAudio();
-        }
-        s.AjouterUnOccupant(joueur);
+        photonView.RPC("ChoisirStation_Online", PhotonTargets.All, pc.id, s.id);
         return true;
     }
 
@@ -550,6 +546,23 @@ public class PlayerManager : Photon.MonoBehaviour
     {
         GameObject joueur = players.Find(p => p.GetComponent<PlayerClass>().id == idPlayer);
         return joueur ? joueur.GetComponent<PlayerClass>() : null;
+    }
+
+    /// <summary>The move, on every client: the traveller leaves its station for that one.</summary>
+    [PunRPC]
+    void ChoisirStation_Online(int idPlayer, int idStation)
+    {
+        tourJoue = true;
+        PlayerClass pc = Joueur(idPlayer);
+        StationClass s = PlateauManager.pm.stations.Find(st => st.GetComponent<StationClass>().id == idStation).GetComponent<StationClass>();
+        StationClass ancienne = pc.stationActuelle.GetComponent<StationClass>();
+        ancienne.RetirerUnOccupant(pc.gameObject);
+        ancienne.StopAudioStation();
+        if (GameManager.gm.isMyTurn)
+        {
+            s.LaunchStartAudio();
+        }
+        s.AjouterUnOccupant(pc.gameObject);
     }
 
     [PunRPC]

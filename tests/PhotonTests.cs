@@ -60,4 +60,37 @@ public class PhotonTests
         Assert.Equal("menu", Demarrage.sceneActive);
         Assert.Empty(Boucle.erreurs);
     }
+
+    [Fact]
+    public void EnLigneLesCoupsEtLesToursPassentParLesRPC()
+    {
+        Partie.Nouvelle(2, 0, enLigne: true);
+        Partie.Cliquer("GameManager CreateNewGameTest");
+        Partie.Cliquer("join");
+        Partie.Cliquer("GameManager StartOnlineGame");
+        string local = Partie.Propose();
+        string distant = UIManager.uim.saveCharacter[0].nom.ToString();
+        Partie.Cliquer("rpc GameManager ChoseCharacter 2 " + distant);
+        Partie.Cliquer("UIManager ChoisirVoyageur " + local);
+        Assert.Equal(distant, Partie.Joueur(2).personnage.nom.ToString());
+        Assert.Equal(1, Partie.Courant().ordre);
+
+        PlayerClass joueur = Partie.Joueur(1), autre = Partie.Joueur(2);
+        if (Partie.Courant() == joueur)
+        {
+            Partie.Cliquer("PlayerManager ChoisirStation J1_Temple");
+            Partie.Cliquer("UIManager ValiderTemple 1");
+            Partie.Cliquer("UIManager FinDuTour");
+        }
+        Assert.Same(autre, Partie.Courant());
+        Assert.Contains("RefreshFirstPlayerForAll", PhotonServeur.messagesEnvoyes);
+        Partie.Cliquer("PlayerManager ChoisirStation J1_Echoppe");
+        Assert.Equal(0, autre.idStationOccupied);
+
+        Partie.Cliquer("rpc PlayerManager ChoisirStation_Online 2 1");
+        Partie.Cliquer("rpc GameManager SendFinDeTourToPlayers");
+        Assert.Equal(1, autre.idStationOccupied);
+        Assert.NotSame(autre, Partie.Courant());
+        Assert.Empty(Boucle.erreurs);
+    }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Photon PUN and its room server (written from the game's calls, not Photon's code):
-// the rooms live in this process; the start and the tests make remote players join, leave or the
-// connection fail through PhotonServeur. No message leaves the machine.
+// the rooms live in this process; the start and the tests make remote players join, leave, the
+// connection fail and come back, or a remote client's RPC arrive through PhotonServeur. No message
+// leaves the machine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -73,6 +74,12 @@ public class PhotonView : UnityEngine.MonoBehaviour
             PhotonServeur.messagesEnvoyes.Add(methodName);
             return;
         }
+        Recevoir(methodName, parameters);
+    }
+
+    /// <summary>Runs the [PunRPC] method of that name on this GameObject's components.</summary>
+    internal void Recevoir(string methodName, object[] parameters)
+    {
         foreach (UnityEngine.MonoBehaviour mb in gameObject.GetComponentsInChildren<UnityEngine.MonoBehaviour>().Where(m => m.gameObject == gameObject))
         {
             MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
@@ -122,7 +129,7 @@ public static class PhotonNetwork
 
     public static bool JoinRandomRoom()
     {
-        if (!connected || salle == null || !salle.open || salle.playerCount >= salle.maxPlayers) return false;
+        if (!connected || inRoom || salle == null || !salle.open || salle.playerCount >= salle.maxPlayers) return false;
         salle.joueurs.Add(player);
         PhotonServeur.Annoncer(b => b.OnJoinedRoom());
         return true;
@@ -186,6 +193,12 @@ public static class PhotonServeur
         PhotonNetwork.connected = false;
         PhotonNetwork.joignable = false;
         Annoncer(b => b.OnConnectionFail(DisconnectCause.DisconnectByClientTimeout));
+    }
+
+    /// <summary>An RPC that another client sends: it runs here as it would on arrival.</summary>
+    public static void RecevoirRPC(string objet, string methode, params object[] arguments)
+    {
+        GameObject.Find(objet).GetComponent<PhotonView>().Recevoir(methode, arguments);
     }
 
     internal static void Annoncer(Action<Photon.PunBehaviour> rappel)
