@@ -100,7 +100,7 @@ public static class Demarrage
         uim.characterPouvoir_Panel = canvas.transform.Find("CharacterPouvoir_Panel").gameObject;
         uim.guideFirstInn_Panel = Objet(canvas, "GuideFirstInn_Panel", false);
         uim.kick_Panel = Objet(canvas, "Kick_Panel", false);
-        uim.masterClientQuit_Panel = Objet(canvas, "MasterClientQuit_Panel", false);
+        uim.masterClientQuit_Panel = Objet(null, "MasterClientQuit_Panel", false);
         Composant<Text>(uim.masterClientQuit_Panel, "Panel/Text");
         uim.menu_Panel = Objet(canvas, "Menu_Panel", false);
         uim.playerwaitingroom_Panel = Objet(canvas, "PlayerWaitingRoom_Panel", false);
@@ -302,13 +302,17 @@ public static class Demarrage
         }
     }
 
-    /// <summary>Runs frames until nobody walks and nothing waits (at most a simulated hour).</summary>
+    /// <summary>
+    /// Runs frames until nobody walks and nothing waits, or the game waits for a server out of reach (at
+    /// most a simulated hour).
+    /// </summary>
     public static void Attendre()
     {
         for (int i = 0; i < 108000; i++)
         {
             bool marche = PlayerManager.pmscript && PlayerManager.pmscript.players.Exists(p => p && p.GetComponent<PlayerClass>().isMoving);
-            if (i > 0 && !marche && Boucle.coroutinesEnCours == 0)
+            bool horsLigne = GameManager.gm && GameManager.gm.reconnectingToServerPanel.activeSelf && !PhotonNetwork.connected;
+            if (i > 0 && (!marche && Boucle.coroutinesEnCours == 0 || horsLigne))
             {
                 return;
             }
@@ -318,7 +322,7 @@ public static class Demarrage
 
     /// <summary>
     /// One line of input: "&lt;GameObject&gt; &lt;method&gt; [argument]" sent with SendMessage (an argument that
-    /// names a GameObject passes it), "key Escape", or the room server's "join", "leave N", "lost" and
+    /// names a GameObject passes it), "key Escape", or the room server's "join", "leave N", "lost", "back" and
     /// "rpc &lt;GameObject&gt; &lt;method&gt; [arguments]" (a remote client's RPC).
     /// </summary>
     public static void Executer(string ligne)
@@ -343,6 +347,9 @@ public static class Demarrage
                     break;
                 case "lost":
                     PhotonServeur.PerdreConnexion();
+                    break;
+                case "back":
+                    PhotonServeur.Retablir();
                     break;
                 case "rpc":
                     object[] arguments = ligne.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(3)
@@ -403,7 +410,7 @@ public static class Demarrage
             }
             etat += "\n";
         }
-        foreach (GameObject panneau in new[] { UIManager.uim.startgame_Panel, UIManager.uim.sceneChoixPersonnage, UIManager.uim.canvas_UI, GameManager.gm.loadingPanel, GameManager.gm.reconnectingToServerPanel })
+        foreach (GameObject panneau in new[] { UIManager.uim.startgame_Panel, UIManager.uim.sceneChoixPersonnage, UIManager.uim.canvas_UI, UIManager.uim.masterClientQuit_Panel, GameManager.gm.loadingPanel, GameManager.gm.reconnectingToServerPanel })
         {
             foreach (Transform t in panneau.GetComponentsInChildren<Transform>())
             {

@@ -161,7 +161,7 @@ public class GameManager : Photon.PunBehaviour
             }
         }
 
-        if (onlineGame && !gameLaunched && !UIManager.uim.startgame_Panel.activeSelf)
+        if (onlineGame && !gameLaunched && !UIManager.uim.startgame_Panel.activeSelf && PhotonNetwork.room != null)
         {
             Transform waitingScene = UIManager.uim.sceneChoixPersonnage.transform.FindChild("WaitingChoix");
 
@@ -232,6 +232,7 @@ public class GameManager : Photon.PunBehaviour
                 }
                 else
                 {                  
+                    rejoin = true;
                     PhotonNetwork.ReJoinRoom(roomName);
                 }
             }
@@ -2141,7 +2142,7 @@ public class GameManager : Photon.PunBehaviour
 
         Debug.Log("Detecting a (re) connection to room.");
       
-        if (!gameLaunched)
+        if (!gameLaunched && !rejoin)
         {        
             if (PhotonNetwork.room.playerCount < PhotonNetwork.room.maxPlayers)
             {
@@ -2244,6 +2245,13 @@ public class GameManager : Photon.PunBehaviour
             UIManager.uim.startgame_Panel.transform.FindChild("JoiningRoom_Panel/Panel/Text").GetComponent<Text>().text = SmartLocalization.LanguageManager.Instance.GetTextValue("SmartLocalization.StartGamePanel.Waiting") + PhotonNetwork.room.playerCount + " / " + PhotonNetwork.room.maxPlayers;
         }
 
+        //A deux, le voyage s'arrête quand l'adversaire part.
+        if (PlayerManager.pmscript.howManyPlayers == 2 && !isGameOver)
+        {
+            photonView.RPC("EndGameTwoPlayers", PhotonTargets.All);
+            return;
+        }
+
         if (!UIManager.uim.sceneChoixPersonnage.activeSelf)
         {
             if (PhotonNetwork.isMasterClient)
@@ -2294,6 +2302,13 @@ public class GameManager : Photon.PunBehaviour
                             break;
                         }
                     }
+
+                    //Tous les voyageurs sont distribués: il garde le premier des deux qu'il a reçus.
+                    if (characterChoice == "")
+                    {
+                        characterChoice = voyageursToAvoid[2 * (int.Parse(otherPlayer.name) - 1)];
+                    }
+                    voyageursToAvoid.Add(characterChoice);
 
                     photonView.RPC("ChoseCharacter", PhotonTargets.All, int.Parse(otherPlayer.name), characterChoice);
                 } 

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -26,39 +27,62 @@ public class PhotonTests
         Assert.True(UIManager.uim.masterClientQuit_Panel.activeSelf);
     }
 
-    [Fact]
-    public void LeJoueurPartiAvantSonChoixEstJoueParLIA()
+    static void SalleLancee(int joueurs)
     {
-        Partie.Nouvelle(2, 0, enLigne: true);
+        Partie.Nouvelle(joueurs, 0, enLigne: true);
         Partie.Cliquer("GameManager CreateNewGameTest");
-        Partie.Cliquer("join");
-        Partie.Cliquer("GameManager StartOnlineGame");
-        Assert.True(UIManager.uim.sceneChoixPersonnage.activeSelf);
-        Assert.Equal(2, UIManager.uim.saveCharacter.Count);
-
-        string choix = Partie.Propose();
-        Partie.Cliquer("UIManager ChoisirVoyageur " + choix);
-        Assert.Equal(choix, Partie.Joueur(1).personnage.nom.ToString());
-
-        Partie.Cliquer("leave 2");
-        Assert.Equal(2, PlayerManager.pmscript.players.Count);
-        Assert.True(Partie.Joueur(2).isIA);
-        Assert.DoesNotContain(Partie.Joueur(2).personnage.nom.ToString(), GameManager.gm.voyageursToAvoid);
-        Assert.True(GameManager.gm.gameLaunched);
-        Assert.False(UIManager.uim.sceneChoixPersonnage.activeSelf);
-        if (!Partie.Courant().isIA)
+        for (int i = 1; i < joueurs; i++)
         {
-            Partie.Cliquer("PlayerManager ChoisirStation J1_Temple");
-            Partie.Cliquer("UIManager FinDuTour");
+            Partie.Cliquer("join");
         }
-        Assert.True(Partie.Joueur(2).idStationOccupied > 0);
+        Partie.Cliquer("GameManager StartOnlineGame");
+    }
 
-        PhotonServeur.PerdreConnexion();
-        Boucle.Frame();
-        Assert.True(GameManager.gm.reconnectingToServerPanel.activeSelf);
-        Demarrage.Attendre();
-        Assert.Equal("menu", Demarrage.sceneActive);
+    [Fact]
+    public void LesPartantsAvantLeurChoixOntChacunUnAutreVoyageur()
+    {
+        SalleLancee(5);
+        Partie.Cliquer("UIManager ChoisirVoyageur " + Partie.Propose());
+        Partie.Cliquer("rpc GameManager ChoseCharacter 5 " + UIManager.uim.saveCharacter[6].nom);
+        foreach (string partant in new[] { "2", "3", "4" })
+        {
+            Partie.Cliquer("leave " + partant);
+        }
+        Assert.Equal(5, PlayerManager.pmscript.players.Select(p => p.GetComponent<PlayerClass>().personnage).Distinct().Count());
+        Assert.True(Partie.Joueur(4).isIA);
+        Assert.True(GameManager.gm.gameLaunched);
         Assert.Empty(Boucle.erreurs);
+
+        SalleLancee(2);
+        Partie.Cliquer("leave 2");
+        Assert.True(UIManager.uim.masterClientQuit_Panel.activeSelf);
+        Assert.False(PhotonNetwork.inRoom);
+    }
+
+    [Fact]
+    public void LaConnexionPerdueRevientPendantLeChoixEtLaPartie()
+    {
+        SalleLancee(3);
+        Partie.Cliquer("lost");
+        Partie.Cliquer("back");
+        Assert.False(GameManager.gm.reconnectingToServerPanel.activeSelf);
+        Assert.Equal(1, GameManager.gm.yourPlayerIdOnNetwork);
+        Assert.Empty(Boucle.erreurs);
+
+        Partie.Cliquer("UIManager ChoisirVoyageur " + Partie.Propose());
+        Partie.Cliquer("leave 2");
+        Partie.Cliquer("leave 3");
+        Partie.Cliquer("lost");
+        Assert.True(GameManager.gm.reconnectingToServerPanel.activeSelf);
+        Partie.Cliquer("back");
+        Assert.False(GameManager.gm.reconnectingToServerPanel.activeSelf);
+        Assert.True(PhotonNetwork.inRoom);
+        Assert.Contains("SendPlayerPositionToClients", PhotonServeur.messagesEnvoyes);
+        Assert.Empty(Boucle.erreurs);
+
+        Partie.Cliquer("lost");
+        Boucle.Frame(65 * 30);
+        Assert.Equal("menu", Demarrage.sceneActive);
     }
 
     [Fact]

@@ -187,12 +187,19 @@ public static class PhotonServeur
         Annoncer(b => b.OnPhotonPlayerDisconnected(parti));
     }
 
-    /// <summary>The connection is lost and the server stays out of reach.</summary>
+    /// <summary>The connection is lost and the server stays out of reach; the room keeps the place to rejoin.</summary>
     public static void PerdreConnexion()
     {
         PhotonNetwork.connected = false;
         PhotonNetwork.joignable = false;
+        PhotonNetwork.salle?.joueurs.Remove(PhotonNetwork.player);
         Annoncer(b => b.OnConnectionFail(DisconnectCause.DisconnectByClientTimeout));
+    }
+
+    /// <summary>The server can be reached again.</summary>
+    public static void Retablir()
+    {
+        PhotonNetwork.joignable = true;
     }
 
     /// <summary>An RPC that another client sends: it runs here as it would on arrival.</summary>
