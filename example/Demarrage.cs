@@ -76,7 +76,7 @@ public static class Demarrage
         Objet(null, "CoinGenerator").AddComponent<ItemsGeneratorScript>().item = Objet(null, "Coin", false);
 
         UIManager uim = ConstruireInterface();
-        PlateauManager plateau = ConstruireRoute();
+        PlateauManager plateau = ConstruireRoute(ambiance);
         PlayerManager joueurs = ConstruireJoueurs();
         GameManager gm = ConstruireGameManager(audioManager);
 
@@ -103,6 +103,9 @@ public static class Demarrage
         uim.masterClientQuit_Panel = Objet(null, "MasterClientQuit_Panel", false);
         Composant<Text>(uim.masterClientQuit_Panel, "Panel/Text");
         uim.menu_Panel = Objet(canvas, "Menu_Panel", false);
+        Dropdown langues = Composant<Dropdown>(uim.menu_Panel, "Langue_Dropdown");
+        langues.options.AddRange(new[] { "en", "fr", "de", "es-ES", "it", "pt-BR", "en-US", "fr-CA" });
+        langues.onValueChanged = v => GameManager.gm.ChangeLanguageGame(langues);
         uim.playerwaitingroom_Panel = Objet(canvas, "PlayerWaitingRoom_Panel", false);
         uim.quitApplicationPanel = Objet(canvas, "QuitApplication_Panel", false);
 
@@ -150,9 +153,13 @@ public static class Demarrage
         return uim;
     }
 
-    /// <summary>The stations of data/stations.txt along the x axis, each with its places, building and decor.</summary>
-    static PlateauManager ConstruireRoute()
+    /// <summary>
+    /// The stations of data/stations.txt along the x axis, each with six places (as many as an inn), its
+    /// building (the farm with its pigs), decor, ambience and entry sound.
+    /// </summary>
+    static PlateauManager ConstruireRoute(GameObject ambiance)
     {
+        AudioClip entree = new AudioClip { name = "Entree_Station" };
         PlateauManager plateau = Objet(null, "PlateauManager", false).AddComponent<PlateauManager>();
         plateau.stations = new List<GameObject>();
         GameObject route = Objet(null, "Plateau");
@@ -172,7 +179,7 @@ public static class Demarrage
             s.doubleemplacement = l[3] == "1";
             s.occupants = new List<GameObject>();
 
-            for (int n = 1; n <= (type == StationClass.Stations.Relais ? 6 : 2); n++)
+            for (int n = 1; n <= 6; n++)
             {
                 Objet(station, "Emplacement/Place" + n).AddComponent<Animator>();
                 Objet(station, "Emplacement/Place" + n + "/Place_Position").transform.localPosition = new Vector3(n * 1.5f, 0, 0);
@@ -180,7 +187,15 @@ public static class Demarrage
             GameObject batiment = Objet(station, type == StationClass.Stations.SourceChaude ? "Batiment/bat_sourceChaude" : "Batiment/bat_" + l[1]);
             batiment.AddComponent<Animator>();
             batiment.tag = "Station";
+            if (type == StationClass.Stations.Ferme)
+            {
+                Composant<Animator>(batiment, "Cochons");
+            }
             Composant<ParticleSystem>(station, "Decors/Herbe");
+            Composant<Animator>(station, "Decors/bambooset");
+            Composant<MeshFilter>(station, "Decors/fx_grass");
+            s.audioAmbianceStation = ambiance;
+            s.audioStartEnterStation = entree;
 
             plateau.stations.Add(station);
         }
@@ -231,6 +246,7 @@ public static class Demarrage
         gm.audioManager = audioManager;
         gm.audioAmbianceGenerale = audioManager.transform.Find("Ambiance_Generale").gameObject;
         gm.audioMixer = new AudioMixer("TravelerChoice", "General", "Station", "AllMute");
+        gm.minuteTimer = 3;
         gm.loadingPanel = Objet(null, "Loading_Panel", false);
         gm.loadingBar = Objet(gm.loadingPanel, "Loading_Bar");
         gm.reconnectingToServerPanel = Objet(null, "ReconnectingToServer_Panel", false);
@@ -322,8 +338,9 @@ public static class Demarrage
 
     /// <summary>
     /// One line of input: "&lt;GameObject&gt; &lt;method&gt; [argument]" sent with SendMessage (an argument that
-    /// names a GameObject passes it), "key Escape", or the room server's "join", "leave N", "lost", "back" and
-    /// "rpc &lt;GameObject&gt; &lt;method&gt; [arguments]" (a remote client's RPC).
+    /// names a GameObject passes it), "key Escape", "wait N" (N seconds of frames), "select &lt;Dropdown&gt;
+    /// &lt;option&gt;", or the room server's "join", "leave N", "lost", "back" and "rpc &lt;GameObject&gt;
+    /// &lt;method&gt; [arguments]" (a remote client's RPC).
     /// </summary>
     public static void Executer(string ligne)
     {
@@ -350,6 +367,13 @@ public static class Demarrage
                     break;
                 case "back":
                     PhotonServeur.Retablir();
+                    break;
+                case "wait":
+                    Boucle.Frame(int.Parse(mots[1]) * Application.targetFrameRate);
+                    break;
+                case "select":
+                    Dropdown liste = GameObject.Find(mots[1]).GetComponent<Dropdown>();
+                    liste.value = liste.options.IndexOf(mots[2]);
                     break;
                 case "rpc":
                     object[] arguments = ligne.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(3)
@@ -409,6 +433,20 @@ public static class Demarrage
                 }
             }
             etat += "\n";
+        }
+        // Ce que la scène fait entendre (les sons joués, l'entrée en station) et voir (le décor animé).
+        List<string> sons = GameManager.gm.audioManager.GetComponentsInChildren<AudioSource>().Where(a => a.isPlaying).Select(a => a.name).ToList();
+        AudioSource entree = GameManager.gm.audioManager.transform.Find("Sfx/Start_Station").GetComponent<AudioSource>();
+        if (entree.lastOneShot)
+        {
+            sons.Add(entree.lastOneShot.name);
+            entree.lastOneShot = null;
+        }
+        etat += "  sons: " + string.Join(" ", sons) + " (" + GameManager.gm.audioMixer.snapshotActif + ")\n";
+        foreach (GameObject st in PlateauManager.pm.stations.Where(st => st.GetComponent<StationClass>().isPopped))
+        {
+            IEnumerable<Animator> animes = st.GetComponentsInChildren<Animator>().Where(a => a.GetBool("isPopping") || a.GetBool("popCochons"));
+            etat += "  " + st.name + " animée: " + string.Join(" ", animes.Select(a => a.name)) + "\n";
         }
         foreach (GameObject panneau in new[] { UIManager.uim.startgame_Panel, UIManager.uim.sceneChoixPersonnage, UIManager.uim.canvas_UI, UIManager.uim.masterClientQuit_Panel, GameManager.gm.loadingPanel, GameManager.gm.reconnectingToServerPanel })
         {

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The turn clock of a human player: when it runs out, the turn ends as FinDuTour ends it.
+/// The turn clock of a human player: when it runs out, a traveller that has not moved yet moves as the
+/// AI would move it, and once it stands on its station the turn ends as FinDuTour ends it.
 /// </summary>
 public class TimerScript : MonoBehaviour
 {
@@ -12,6 +13,7 @@ public class TimerScript : MonoBehaviour
     private float dureeTour;
     private float tempsRestant;
     private bool enPause;
+    private int stationDepart;
 
     void Awake()
     {
@@ -23,9 +25,15 @@ public class TimerScript : MonoBehaviour
         if (startTurnTimer && !enPause)
         {
             tempsRestant -= Time.deltaTime;
-            if (tempsRestant <= 0)
+            PlayerClass p = UIManager.uim.currentPlayer.GetComponent<PlayerClass>();
+            if (tempsRestant <= 0 && p.idStationOccupied == stationDepart)
+            {
+                p.iaScript.LancerTourIA();
+            }
+            else if (tempsRestant <= 0 && !p.isMoving)
             {
                 UIManager.uim.FinDuTour();
+                p.iaScript.FinDuTourIA();
             }
         }
     }
@@ -35,6 +43,7 @@ public class TimerScript : MonoBehaviour
         dureeTour = minutes * 60 + seconds;
         tempsRestant = dureeTour;
         startTurnTimer = dureeTour > 0;
+        stationDepart = UIManager.uim.currentPlayer.GetComponent<PlayerClass>().idStationOccupied;
     }
 
     public void ResetTurnTimer()

@@ -505,7 +505,7 @@ public class UIManager : MonoBehaviour
 
     /// <summary>
     /// Ends a human's turn once the game view is open: the cards shown and not taken go back under
-    /// their pile, and the master client hands the turn on.
+    /// their pile, the board's ambience plays again, and the master client hands the turn on.
     /// </summary>
     public void FinDuTour()
     {
@@ -525,6 +525,7 @@ public class UIManager : MonoBehaviour
         TimerScript.tm.startTurnTimer = false;
         CloseActionPanel();
         GameManager.gm.MuteAudioStationAmbiance();
+        GameManager.gm.StartAmbianceGeneraleSound();
         GameManager.gm.photonView.RPC("SendFinDeTourToPlayers", PhotonTargets.MasterClient);
     }
 

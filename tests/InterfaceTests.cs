@@ -95,16 +95,21 @@ public class InterfaceTests
     {
         Partie.Demarrer(2, 0);
         PlayerClass premier = Partie.Courant();
-        Partie.Cliquer("PlayerManager ChoisirStation J1_Ferme");
+        AudioSource oiseaux = GameObject.Find("Oiseaux").GetComponent<AudioSource>();
+        Partie.Cliquer("PlayerManager ChoisirStation J1_Echoppe");
+        Assert.True(GameObject.Find("Ambiance_Foret").GetComponent<AudioSource>().isPlaying);
+        Assert.False(oiseaux.isPlaying);
         Partie.Cliquer("UIManager FinDuTour");
+        Assert.True(oiseaux.isPlaying);
         PlayerClass second = Partie.Courant();
         Assert.NotSame(premier, second);
 
-        Partie.Cliquer("PlayerManager ChoisirStation J1_Temple");
         TimerScript.tm.SetTurnTimer(0, 5);
         Boucle.Frame(5 * 30 - 3);
         Assert.Same(second, Partie.Courant());
-        Boucle.Frame(6);
+        Assert.Equal(0, second.idStationOccupied);
+        Partie.Cliquer("wait 5");
+        Assert.Equal(2, second.idStationOccupied);
         Assert.NotSame(second, Partie.Courant());
         Assert.False(TimerScript.tm.startTurnTimer);
     }

@@ -20,9 +20,9 @@ public class LangueTests
         Partie.Cliquer("GameManager CreateNewGameTest");
         Assert.Equal("En attente des joueurs... 1 / 2", UIManager.uim.startgame_Panel.transform.Find("WaitingRoom_Panel/Panel/Text").GetComponent<Text>().text);
 
-        Dropdown liste = new GameObject("Langues").AddComponent<Dropdown>();
-        liste.value = 2;
-        GameManager.gm.ChangeLanguageGame(liste);
+        Partie.Cliquer("GameManager PauseGame");
+        Partie.Cliquer("select Langue_Dropdown de");
         Assert.Equal("de", GameManager.gm.currentLanguage);
+        Assert.Equal("Warten auf Spieler... 1 / 2", UIManager.uim.startgame_Panel.transform.Find("WaitingRoom_Panel/Panel/Text").GetComponent<Text>().text);
     }
 }

@@ -7,7 +7,19 @@ namespace UnityEngine.UI
 {
     public class Text : Component { public string text = ""; }
     public class Image : Component { public Sprite sprite; public Color color = Color.white; }
-    public class Dropdown : Component { public int value; }
+    public class Dropdown : Component
+    {
+        int valeur;
+        public List<string> options = new List<string>();
+        /// <summary>Called with the new value when it changes (the listener the inspector wires).</summary>
+        public System.Action<int> onValueChanged;
+
+        public int value
+        {
+            get { return valeur; }
+            set { if (valeur == value) return; valeur = value; onValueChanged?.Invoke(value); }
+        }
+    }
 }
 
 namespace UnityEngine.Audio
