@@ -273,15 +273,15 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>A validation acts while its panel is open, as its button would; an AI validates without panels.</summary>
-    private bool PanneauOuvert(string panneau, PlayerClass p)
+    private bool PanneauOuvert(GameObject panneau)
     {
-        return p.isIA || canvas_UI.transform.FindChild(panneau).gameObject.activeSelf;
+        return currentPlayer && (currentPlayer.GetComponent<PlayerClass>().isIA || panneau.activeSelf);
     }
 
     /// <summary>Ticks or unticks the shop's card i.</summary>
     public void SelectionnerSouvenir(int i)
     {
-        if (!PanneauOuvert("Echoppe_Panel", currentPlayer.GetComponent<PlayerClass>()) || i < 0 || i >= GameManager.gm.selectedCards.Count || !GameManager.gm.selectedCards[i])
+        if (!PanneauOuvert(canvas_UI.transform.FindChild("Echoppe_Panel").gameObject) || i < 0 || i >= GameManager.gm.selectedCards.Count || !GameManager.gm.selectedCards[i])
         {
             return;
         }
@@ -299,11 +299,11 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void ValiderEchoppe()
     {
-        PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
-        if (!PanneauOuvert("Echoppe_Panel", p))
+        if (!PanneauOuvert(canvas_UI.transform.FindChild("Echoppe_Panel").gameObject))
         {
             return;
         }
+        PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
 
         List<CardClass> cochees = saveEchoppeToggle.FindAll(c => c);
         CardClass offerte = null;
@@ -378,11 +378,11 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void ValiderRepas(int i)
     {
-        PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
-        if (!PanneauOuvert("Relais_Panel", p))
+        if (!PanneauOuvert(canvas_UI.transform.FindChild("Relais_Panel").gameObject))
         {
             return;
         }
+        PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
 
         if (i >= 0)
         {
@@ -423,11 +423,11 @@ public class UIManager : MonoBehaviour
     /// <summary>The offering, 1 to 3 coins and no more than the purse; Hirotada adds one coin of his own.</summary>
     public void ValiderTemple(int coins)
     {
-        PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
-        if (!PanneauOuvert("Temple_Panel", p))
+        if (!PanneauOuvert(canvas_UI.transform.FindChild("Temple_Panel").gameObject))
         {
             return;
         }
+        PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
         if (coins < 1 || coins > 3 || coins > p.piece)
         {
             Debug.Log(p.name + " ne peut pas offrir " + coins + " pièces.");
@@ -446,13 +446,13 @@ public class UIManager : MonoBehaviour
     /// <summary>Applies encounter i of the panel; Yoshiyasu's other encounter goes back under the pile.</summary>
     public void ValiderRencontre(int i)
     {
-        PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
         List<CardClass> cartes = GameManager.gm.selectedCards;
-        if (!PanneauOuvert("Rencontre_Panel", p) || i < 0 || i >= cartes.Count || !cartes[i])
+        if (!PanneauOuvert(canvas_UI.transform.FindChild("Rencontre_Panel").gameObject) || i < 0 || i >= cartes.Count || !cartes[i])
         {
             return;
         }
 
+        PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
         CardClass c = cartes[i];
         c.EffetRencontre(p, c.rencontreNom);
         if (GameManager.gm.onlineGame)
@@ -482,12 +482,12 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void ValiderPouvoir(int i)
     {
-        PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
-        if (!p.isIA && !characterPouvoir_Panel.activeSelf || i < 0 || i >= choixPouvoir.Count)
+        if (!PanneauOuvert(characterPouvoir_Panel) || i < 0 || i >= choixPouvoir.Count)
         {
             return;
         }
 
+        PlayerClass p = currentPlayer.GetComponent<PlayerClass>();
         CardClass c = choixPouvoir[i];
         if (c.categorie == CardClass.Categories.Panorama)
         {
