@@ -310,11 +310,23 @@ public class UIManager : MonoBehaviour
         CardClass remise = null;
         foreach (CardClass c in cochees)
         {
-            if (!offerte || c.cout < offerte.cout) offerte = c;
-            if (!remise || c.cout > remise.cout) remise = c;
+            if (!offerte || c.cout < offerte.cout)
+            {
+                offerte = c;
+            }
+            if (!remise || c.cout > remise.cout)
+            {
+                remise = c;
+            }
         }
-        if (p.personnage.nom != CharacterClass.CharacterName.Sasayakko) offerte = null;
-        if (p.personnage.nom != CharacterClass.CharacterName.ZenEmon) remise = null;
+        if (p.personnage.nom != CharacterClass.CharacterName.Sasayakko)
+        {
+            offerte = null;
+        }
+        if (p.personnage.nom != CharacterClass.CharacterName.ZenEmon)
+        {
+            remise = null;
+        }
 
         List<CardClass> achats = Achats(p, cochees, offerte, remise);
         if (offerte && achats.Count < 2)
