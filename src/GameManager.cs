@@ -692,14 +692,15 @@ public class GameManager : Photon.PunBehaviour
 
                 photonView.RPC("SendPanoramaToClients", PhotonTargets.Others, pc.niveauPanoramaRiziere, pc.niveauPanoramaMontagne, pc.niveauPanoramaMer, pc.id);
 
-                photonView.RPC("RefreshMedaillonsPlayers", PhotonTargets.Others, pc);
+                photonView.RPC("RefreshMedaillonsPlayers", PhotonTargets.Others, pc.id);
             }
         }
     }
 
     [PunRPC]
-    public void RefreshMedaillonsPlayers(PlayerClass pc)
+    public void RefreshMedaillonsPlayers(int idplayer)
     {        
+        PlayerClass pc = PlayerManager.pmscript.players.Find(p => p.GetComponent<PlayerClass>().id == idplayer).GetComponent<PlayerClass>();
         UIManager.uim.MoveMedaillonOnMap(pc.stationActuelle.GetComponent<StationClass>(), PlayerManager.pmscript.idJourney, pc.gameObject);
     }
 
@@ -1225,9 +1226,12 @@ public class GameManager : Photon.PunBehaviour
     {
         CharacterClass perso = new CharacterClass();
 
-        for (int i = 0; i < allvoyageurs.Count; i++)
+        if (voyageurs.Count == 0)
         {
-            voyageurs.Add(allvoyageurs[i]);
+            for (int i = 0; i < allvoyageurs.Count; i++)
+            {
+                voyageurs.Add(allvoyageurs[i]);
+            }
         }
 
         int alea = UnityEngine.Random.Range(0, voyageurs.Count);

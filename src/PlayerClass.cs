@@ -96,7 +96,7 @@ public class PlayerClass : MonoBehaviour
 		}
 		set
 		{
-			pointDeVictoire = value;
+			pointDeVictoireNonCollection = value - pointDeVictoireCollection;
 		}
 	}
 

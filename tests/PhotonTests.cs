@@ -78,6 +78,7 @@ public class PhotonTests
         Assert.False(GameManager.gm.reconnectingToServerPanel.activeSelf);
         Assert.True(PhotonNetwork.inRoom);
         Assert.Contains("SendPlayerPositionToClients", PhotonServeur.messagesEnvoyes);
+        Assert.Contains("RefreshMedaillonsPlayers", PhotonServeur.messagesEnvoyes);
         Assert.Empty(Boucle.erreurs);
 
         Partie.Cliquer("lost");

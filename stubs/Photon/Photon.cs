@@ -67,8 +67,16 @@ public class Room
 
 public class PhotonView : UnityEngine.MonoBehaviour
 {
+    // The types the network layer can serialize; any other argument makes RPC throw before it is sent.
+    static readonly Type[] serialisables = { typeof(byte), typeof(bool), typeof(short), typeof(int), typeof(long), typeof(float),
+        typeof(double), typeof(string), typeof(Vector2), typeof(Vector3), typeof(Quaternion), typeof(PhotonPlayer), typeof(object) };
+
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
+        foreach (object p in parameters.Where(p => p != null && !serialisables.Contains(p is Array ? p.GetType().GetElementType() : p.GetType())))
+        {
+            throw new ArgumentException("cannot serialize(): " + p.GetType());
+        }
         if (target == PhotonTargets.Others || (target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient))
         {
             PhotonServeur.messagesEnvoyes.Add(methodName);
