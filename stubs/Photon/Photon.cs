@@ -69,7 +69,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 {
     // The types the network layer can serialize; any other argument makes RPC throw before it is sent.
     static readonly Type[] serialisables = { typeof(byte), typeof(bool), typeof(short), typeof(int), typeof(long), typeof(float),
-        typeof(double), typeof(string), typeof(Vector2), typeof(Vector3), typeof(Quaternion), typeof(PhotonPlayer), typeof(object) };
+        typeof(double), typeof(string), typeof(Vector2), typeof(Vector3), typeof(Quaternion), typeof(PhotonPlayer) };
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
