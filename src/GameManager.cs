@@ -368,7 +368,7 @@ public class GameManager : Photon.PunBehaviour
 
     public void AccelerateGame(int speed)
     {
-        Time.timeScale = (float)speed;
+        Time.timeScale = speed;
     }
 
     public void ResumeGame()

@@ -556,7 +556,7 @@ public class StationClass : MonoBehaviour {
                 {
                     cardsId[i] = cards[i].id;
                 }
-                GameManager.gm.photonView.RPC("UpdateRepasCards", PhotonTargets.Others, (object)cardsId);
+                GameManager.gm.photonView.RPC("UpdateRepasCards", PhotonTargets.Others, cardsId);
             }
         }
         //Lancers les transitions caméra pour les relais
@@ -807,7 +807,7 @@ public class StationClass : MonoBehaviour {
         Transform aM = GameManager.gm.audioManager.transform;
         // The entry sound is optional and plays once on the shared start-station source, so it can
         // overlap the ambience.
-        if ((AudioClip)audioStartEnterStation != null)
+        if (audioStartEnterStation != null)
         {
             aM.FindChild("Sfx/Start_Station").gameObject.GetComponent<AudioSource>().PlayOneShot(audioStartEnterStation, 1.0f);
         }
