@@ -901,9 +901,7 @@ public class GameManager : Photon.PunBehaviour
                         if (station.GetComponent<StationClass>().type != StationClass.Stations.Relais)
                         {
 
-                            GameObject pointMap = null;
-
-                            pointMap = UIManager.uim.map_Panel.transform.FindChild("Points_Panel/Journee" + PlayerManager.pmscript.idJourney + "_Panel/Station_" + station.GetComponent<StationClass>().id + "_Point").gameObject;
+                            GameObject pointMap = UIManager.uim.map_Panel.transform.FindChild("Points_Panel/Journee" + PlayerManager.pmscript.idJourney + "_Panel/Station_" + station.GetComponent<StationClass>().id + "_Point").gameObject;
 
                             bool enable2thPosition = false;
 
@@ -926,9 +924,7 @@ public class GameManager : Photon.PunBehaviour
                         }
                         else
                         {
-                            GameObject pointMap = null;
-
-                            pointMap = UIManager.uim.map_Panel.transform.FindChild("Points_Panel/Relais_Start_Point").gameObject;
+                            GameObject pointMap = UIManager.uim.map_Panel.transform.FindChild("Points_Panel/Relais_Start_Point").gameObject;
 
                             pointMap.transform.FindChild("logo").GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, 22.0f);
                         }
@@ -1224,8 +1220,6 @@ public class GameManager : Photon.PunBehaviour
     // Players chose character
     public CharacterClass TirerAuSortUnVoyageur()
     {
-        CharacterClass perso = new CharacterClass();
-
         if (voyageurs.Count == 0)
         {
             for (int i = 0; i < allvoyageurs.Count; i++)
@@ -1235,7 +1229,7 @@ public class GameManager : Photon.PunBehaviour
         }
 
         int alea = UnityEngine.Random.Range(0, voyageurs.Count);
-        perso = voyageurs[alea];
+        CharacterClass perso = voyageurs[alea];
 
         voyageurs.Remove(voyageurs[alea]);
 

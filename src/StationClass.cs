@@ -382,8 +382,7 @@ public class StationClass : MonoBehaviour {
                 cards.Add(EffetSourceChaude(player));
                 break;
             case Stations.Panorama:
-                string typeName = nom;
-                EffetPanorama(player, typeName);
+                EffetPanorama(player, nom);
                 break;
             case Stations.Default:
                 break;
@@ -468,8 +467,7 @@ public class StationClass : MonoBehaviour {
     //Echoppe : pioche 3 objets
     public List<CardClass> EffetEchoppe(GameObject player)
     {
-        List<CardClass> cards = new List<CardClass>();
-        cards = GameManager.gm.PiocherSouvenirsEchoppe();
+        List<CardClass> cards = GameManager.gm.PiocherSouvenirsEchoppe();
         // An AI chooses its souvenirs only where it is simulated, meaning offline or on the master
         // client.
         if (!GameManager.gm.onlineGame || (GameManager.gm.onlineGame && PhotonNetwork.isMasterClient))
@@ -595,10 +593,8 @@ public class StationClass : MonoBehaviour {
     //Animations des particules au sol
     public void LaunchFXOnStation() 
     {
-        Transform[] parentComponents = null;
-
         //Décors -> Animation et particules
-        parentComponents = transform.FindChild("Decors").GetComponentsInChildren<Transform>();
+        Transform[] parentComponents = transform.FindChild("Decors").GetComponentsInChildren<Transform>();
 
         foreach (Transform child in parentComponents)
         {
@@ -638,10 +634,8 @@ public class StationClass : MonoBehaviour {
     }
     public void StopFXOnStation()
     {
-        Transform[] parentComponents = null;
-
         //Decors
-        parentComponents = transform.FindChild("Decors").GetComponentsInChildren<Transform>();
+        Transform[] parentComponents = transform.FindChild("Decors").GetComponentsInChildren<Transform>();
 
         foreach (Transform child in parentComponents)
         {
