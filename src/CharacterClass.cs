@@ -37,8 +37,6 @@ public class CharacterClass : MonoBehaviour
     public string pouvoirDescription;
     public Sprite pouvoirIcon;
 
-    private static Dictionary<string, int> ajt = new Dictionary<string, int>();
-
     public void PouvoirCallMethod(PlayerClass p)
     {
         // The enum value is turned into its name, so renaming a CharacterName member without

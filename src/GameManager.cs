@@ -70,8 +70,6 @@ public class GameManager : Photon.PunBehaviour
 
     public List<string> voyageursToAvoid;
 
-    static Dictionary<string, int> bcv = null;
-
     void Awake()
     {
         gm = this;
