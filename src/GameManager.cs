@@ -6,6 +6,7 @@ using System;
 using System.Xml.Serialization;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Photon;
 using UnityEngine.Audio;
 
@@ -1806,7 +1807,7 @@ public class GameManager : Photon.PunBehaviour
     [PunRPC]
     void PlacerPlayersOnline()
     {
-        foreach (GameObject p in System.Linq.Enumerable.OrderByDescending(PlayerManager.pmscript.players, j => j.GetComponent<PlayerClass>().ordre))
+        foreach (GameObject p in PlayerManager.pmscript.players.OrderByDescending(j => j.GetComponent<PlayerClass>().ordre))
         {
             PlayerClass pc = p.GetComponent<PlayerClass>();
 
