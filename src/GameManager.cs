@@ -699,7 +699,7 @@ public class GameManager : Photon.PunBehaviour
     [PunRPC]
     public void RefreshMedaillonsPlayers(int idplayer)
     {        
-        PlayerClass pc = PlayerManager.pmscript.players.Find(p => p.GetComponent<PlayerClass>().id == idplayer).GetComponent<PlayerClass>();
+        PlayerClass pc = PlayerManager.pmscript.Joueur(idplayer);
         UIManager.uim.MoveMedaillonOnMap(pc.stationActuelle.GetComponent<StationClass>(), PlayerManager.pmscript.idJourney, pc.gameObject);
     }
 

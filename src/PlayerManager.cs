@@ -542,7 +542,7 @@ public class PlayerManager : Photon.MonoBehaviour
 
     #region RPC
 
-    private PlayerClass Joueur(int idPlayer)
+    public PlayerClass Joueur(int idPlayer)
     {
         GameObject joueur = players.Find(p => p.GetComponent<PlayerClass>().id == idPlayer);
         return joueur ? joueur.GetComponent<PlayerClass>() : null;
